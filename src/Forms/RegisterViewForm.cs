@@ -76,6 +76,9 @@ namespace DAFTAR_AI.Forms
             // earlier, LoadData would call methods on null managers and its catch would show the
             // load error dialog.
             InitializeForm();
+
+            // Rounded buttons and theme colours go on after ConfigureDataGridView has run.
+            ApplyCustomStyles();
         }
 
         /// <summary>
@@ -413,13 +416,14 @@ namespace DAFTAR_AI.Forms
                     HeaderText = "File", 
                     DataPropertyName = "LocalFilePath",
                     Width = 150,
-                    UseColumnTextForLinkValue = false, // This is important for clickable links
-                    TrackVisitedState = false
+                    UseColumnTextForLinkValue = false // This is important for clickable links
                 };
                 // UseColumnTextForLinkValue false makes each link show its own bound path,
                 // shortened by the CellFormatting handler, instead of one shared caption. With
                 // TrackVisitedState false, links keep the same colour after being clicked.
                 dgvRegister.Columns.Add(fileColumn);
+                // Set once the column is in the grid: Mono's setter fails on a column without one.
+                fileColumn.TrackVisitedState = false;
 
                 // Add view summary button
                 dgvRegister.Columns.Add(new DataGridViewButtonColumn() 

@@ -33,10 +33,12 @@ namespace DAFTAR_AI.Models
         /// </summary>
         public static string GenerateDispatchNo(string category = null)
         {
-            // Get next dispatch number from config
+            // Get next dispatch number from config. It is read from the configuration file itself:
+            // Mono's RefreshSection does not reload AppSettings after the save below.
+            System.Configuration.Configuration config = ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
             int nextNumber;
             // A missing setting counts as 1, and an unparseable one is also treated as 1.
-            if (!int.TryParse(ConfigurationManager.AppSettings["NextDispatchNumber"] ?? "1", out nextNumber))
+            if (!int.TryParse(config.AppSettings.Settings["NextDispatchNumber"]?.Value ?? "1", out nextNumber))
             {
                 nextNumber = 1;
             }
@@ -66,7 +68,6 @@ namespace DAFTAR_AI.Models
             }
             
             // Update the next dispatch number in the config
-            System.Configuration.Configuration config = ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
             KeyValueConfigurationElement nextSetting = config.AppSettings.Settings["NextDispatchNumber"];
             if (nextSetting == null)
             {
@@ -76,8 +77,8 @@ namespace DAFTAR_AI.Models
             {
                 nextSetting.Value = (nextNumber + 1).ToString();
             }
-            // Saving writes the executable's configuration file. RefreshSection makes the next
-            // AppSettings read see the new counter rather than the cached value.
+            // Saving writes the executable's configuration file, which the next call reads. On .NET,
+            // RefreshSection also makes AppSettings see the new counter rather than the cached value.
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
             

@@ -24,15 +24,8 @@ namespace DAFTAR_AI.Services
     /// </summary>
     public class ExcelManager
     {
-        /// <summary>
-        /// EPPlus reads this licence setting from a static property, so it applies to every package
-        /// the process opens after any ExcelManager is constructed. EPPlus needs it set before the
-        /// first ExcelPackage is built.
-        /// </summary>
         public ExcelManager()
         {
-            // Set the license context for EPPlus
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
         }
         
         /// <summary>
@@ -135,10 +128,11 @@ namespace DAFTAR_AI.Services
                     worksheet.Cells[1, 9].Value = "Reply_Status";
                     worksheet.Cells[1, 10].Value = "Dispatch_No";
                     worksheet.Cells[1, 11].Value = "Filed_Status";
-                    worksheet.Cells[1, 12].Value = "Local_File_Path";
+                    worksheet.Cells[1, 12].Value = "Dispatch_Status";
+                    worksheet.Cells[1, 13].Value = "Local_File_Path";
                     
                     // Style the header row
-                    using (var range = worksheet.Cells[1, 1, 1, 12])
+                    using (var range = worksheet.Cells[1, 1, 1, 13])
                     {
                         // Only the header cells are styled. Data rows keep the default look apart
                         // from the date formats applied when entries are written.
