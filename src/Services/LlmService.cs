@@ -27,6 +27,10 @@ namespace DAFTAR_AI.Services
         private readonly string apiKey;
         private readonly string defaultModel;
         /// <summary>
+        /// Base address of the models endpoint, from the LlmApiUrl setting.
+        /// </summary>
+        private readonly string apiBaseUrl;
+        /// <summary>
         /// A requested model must equal one of these entries character for character to be used.
         /// </summary>
         private readonly string[] availableModels;
@@ -53,6 +57,7 @@ namespace DAFTAR_AI.Services
             // The fallback applies only when the setting is absent, and the value is not checked
             // against the available list.
             defaultModel = ConfigurationManager.AppSettings["DefaultLlmModel"] ?? "gemini-2.0-flash";
+            apiBaseUrl = ConfigurationManager.AppSettings["LlmApiUrl"] ?? "https://generativelanguage.googleapis.com/v1beta/models/";
             
             string modelsStr = ConfigurationManager.AppSettings["AvailableLlmModels"] ?? 
                 "gemini-2.0-flash,gemini-2.5-flash-preview-04-17,gemini-2.5-pro-preview-03-25";
@@ -149,10 +154,10 @@ namespace DAFTAR_AI.Services
                 }
                 
                 // Use the exact URL format from Gemini documentation
-                string apiUrl = $"https://generativelanguage.googleapis.com/v1beta/models/{model}:generateContent?key={apiKey}";
+                string apiUrl = $"{apiBaseUrl}{model}:generateContent?key={apiKey}";
                 
                 // Log the URL for debugging (with redacted API key)
-                Utilities.Logger.Log($"API URL: https://generativelanguage.googleapis.com/v1beta/models/{model}:generateContent?key=<API_KEY>", Utilities.Logger.LogLevel.Info);
+                Utilities.Logger.Log($"API URL: {apiBaseUrl}{model}:generateContent?key=<API_KEY>", Utilities.Logger.LogLevel.Info);
                 
                 // Check for empty API key
                 if (string.IsNullOrEmpty(apiKey))
