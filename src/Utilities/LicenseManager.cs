@@ -14,7 +14,7 @@ namespace DAFTAR_AI.Utilities
         private const string RegValActivationFlag = "ACST";
         private const string EntropyString = "ENTROPY_PLACEHOLDER";
 
-        private const string PaddleApiUrl_Activate = "https://vendors.paddle.com/api/2.0/license/activate";
+        private static readonly string PaddleApiUrl_Activate = System.Configuration.ConfigurationManager.AppSettings["LicenseActivationUrl"] ?? "https://vendors.paddle.com/api/2.0/license/activate";
 
         // --- Encryption/Decryption (Uses ProtectedData) ---
         private byte[] EncryptData(string plainText)
