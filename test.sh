@@ -7,7 +7,7 @@ cd "$(dirname "$0")"
 root=$PWD
 flock /tmp/daftar-build.lock dotnet build tests/DAFTAR_AI.Tests -v q -nologo
 out=$root/tests/DAFTAR_AI.Tests/bin/Debug/net48
-runner=$(ls "$HOME"/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 stubs/start-standins.sh
 stubs/point-at-standins.sh "$out/DAFTAR_AI.Tests.dll.config"
 export HOME=$(mktemp -d) PATH="$PATH:$root/stubs" XDG_OPEN_LOG=${XDG_OPEN_LOG:-/tmp/daftar-xdg-open.log}
