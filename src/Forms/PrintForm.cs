@@ -183,12 +183,21 @@ namespace DAFTAR_AI.Forms
             try
             {
                 Graphics g = e.Graphics;
+                // Mono's printer Graphics places text in points whatever the page unit, while its
+                // preview follows the page unit: a printed page is laid out in points, so text and
+                // lines agree on both.
+                float scale = 1f;
+                if (!printDocument.PrintController.IsPreview)
+                {
+                    g.PageUnit = GraphicsUnit.Point;
+                    scale = 72f / 100f;
+                }
                 // The page's own size less the margins. On .NET this is exactly MarginBounds. Mono
                 // keeps a portrait page when landscape is asked but turns MarginBounds, which
                 // would then run off the page; built from PageBounds the table stays on it.
                 Margins margins = e.PageSettings.Margins;
-                Rectangle bounds = new Rectangle(margins.Left, margins.Top,
-                    e.PageBounds.Width - margins.Left - margins.Right, e.PageBounds.Height - margins.Top - margins.Bottom);
+                RectangleF bounds = new RectangleF(margins.Left * scale, margins.Top * scale,
+                    (e.PageBounds.Width - margins.Left - margins.Right) * scale, (e.PageBounds.Height - margins.Top - margins.Bottom) * scale);
                 using (Font titleFont = new Font("Segoe UI", 14F, FontStyle.Bold))
                 using (Font rangeFont = new Font("Segoe UI", 9F, FontStyle.Regular))
                 using (Font headerFont = new Font("Segoe UI", 8.5F, FontStyle.Bold))
