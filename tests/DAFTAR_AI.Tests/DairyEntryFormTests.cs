@@ -4,8 +4,6 @@
  * pending list, and Read, which runs OCR on the letter and asks the Gemini stand-in for a summary.
  */
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -107,15 +105,7 @@ namespace DAFTAR_AI.Tests
         [Fact]
         public void ReadShowsTheLetterTextAndSummarisesItOnceAKeyIsSet()
         {
-            string png = Path.Combine(data.Folder, "letter.png");
-            using (var bitmap = new Bitmap(1400, 400))
-            using (var graphics = Graphics.FromImage(bitmap))
-            using (var font = new Font(FontFamily.GenericSansSerif, 36))
-            {
-                graphics.Clear(Color.White);
-                graphics.DrawString("The water tank repair is approved.\nWork starts on Monday morning.", font, Brushes.Black, 40, 60);
-                bitmap.Save(png, ImageFormat.Png);
-            }
+            string png = data.MakeImage("letter.png", "The water tank repair is approved.\nWork starts on Monday morning.");
             var form = new DairyEntryForm(data.DataManager, data.ExcelManager, null);
             form.Show();
             Ui.Field<TextBox>(form, "txtFilePath").Text = png;

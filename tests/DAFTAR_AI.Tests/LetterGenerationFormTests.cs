@@ -4,6 +4,7 @@
  * or missing API key saves nothing.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -65,6 +66,7 @@ namespace DAFTAR_AI.Tests
             {
                 Drive(answerer, form =>
                 {
+                    Ui.Field<List<string>>(form, "referenceFiles").Add(data.MakeImage("minutes.png", "Minutes of the audit meeting"));
                     Generate(form, "We will attend the meeting on 5 May.");
                     Ui.Click(form, "btnSave_Click");
                 });
@@ -81,6 +83,7 @@ namespace DAFTAR_AI.Tests
             string html = File.ReadAllText(file);
             Assert.StartsWith("<!DOCTYPE html>", html);
             Assert.Contains("We will attend the meeting on 5 May.", html);
+            Assert.Contains("Minutes of the audit meeting", html);
             Assert.DoesNotContain("```", html);
 
             DairyEntry replied = Reread(entry);

@@ -4,6 +4,8 @@
  * out its data folder and both registers.
  */
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using DAFTAR_AI.Services;
 using Xunit;
@@ -35,6 +37,21 @@ namespace DAFTAR_AI.Tests
         {
             string path = Path.Combine(Folder, name);
             File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>Draws the text in large black letters on a white PNG, as a scanned letter.</summary>
+        public string MakeImage(string name, string text)
+        {
+            string path = Path.Combine(Folder, name);
+            using (var bitmap = new Bitmap(1400, 400))
+            using (var graphics = Graphics.FromImage(bitmap))
+            using (var font = new Font(FontFamily.GenericSansSerif, 36))
+            {
+                graphics.Clear(Color.White);
+                graphics.DrawString(text, font, Brushes.Black, 40, 60);
+                bitmap.Save(path, ImageFormat.Png);
+            }
             return path;
         }
     }
