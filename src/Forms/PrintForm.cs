@@ -36,6 +36,12 @@ namespace DAFTAR_AI.Forms
         private readonly float[] columnWeights;
 
         /// <summary>
+        /// Columns of numbers and dates, printed in full: each is as wide as its widest text, its
+        /// heading included, and the other columns share the rest of the width by their weights.
+        /// </summary>
+        private readonly int[] fullColumns;
+
+        /// <summary>
         /// Cell texts of the entries in the chosen range, one array per printed row, filled by
         /// LoadEntries and read by PrintPage.
         /// </summary>
@@ -61,17 +67,21 @@ namespace DAFTAR_AI.Forms
             {
                 columnHeaders = new[] { "Dispatch No", "Date Sent", "Sent To", "Subject", "Category", "Reply To Dairy No" };
                 columnWeights = new[] { 1.4f, 1.0f, 2.0f, 3.0f, 1.0f, 1.4f };
+                fullColumns = new[] { 0, 1, 5 };
             }
             else
             {
                 columnHeaders = new[] { "Dairy No", "Date Received", "Received From", "Subject", "Category",
                     "Action Required", "Due Date", "Reply Status", "Filed Status", "Dispatch Status" };
                 columnWeights = new[] { 1.2f, 1.0f, 1.6f, 2.4f, 1.0f, 1.4f, 1.0f, 1.0f, 1.0f, 1.1f };
+                fullColumns = new[] { 0, 1, 6 };
             }
 
             this.Text = $"DAFTAR AI - Print {RegisterTitle}";
             lblTitle.Text = $"Print {RegisterTitle}";
             printDocument.DocumentName = RegisterTitle;
+            // Every page is printed landscape. Mono ignores landscape asked per page.
+            printDocument.DefaultPageSettings.Landscape = true;
 
             // From defaults to the first of this month, To to today.
             dtpFrom.Value = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
@@ -122,6 +132,9 @@ namespace DAFTAR_AI.Forms
             try
             {
                 if (!LoadEntries()) return;
+                // Mono's preview draws through a controller left on the document by Print, and leaves
+                // its own there: starting from none, it draws the pages with its own.
+                printDocument.PrintController = null;
                 using (PrintPreviewDialog preview = new PrintPreviewDialog())
                 {
                     preview.Document = printDocument;
@@ -147,6 +160,8 @@ namespace DAFTAR_AI.Forms
                     dialog.Document = printDocument;
                     if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 }
+                // The printer's own controller, as .NET's default, in place of the one a preview left.
+                printDocument.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
                 printDocument.Print();
                 Logger.Log($"Printed {rows.Count} {RegisterTitle} entries", Logger.LogLevel.Info);
             }
@@ -167,16 +182,10 @@ namespace DAFTAR_AI.Forms
             rowIndex = 0;
         }
 
-        /// <summary>Every page is printed landscape.</summary>
-        private void printDocument_QueryPageSettings(object sender, QueryPageSettingsEventArgs e)
-        {
-            e.PageSettings.Landscape = true;
-        }
-
         /// <summary>
         /// Draws the title, the range and the column headings, then as many rows as fit above the
-        /// bottom margin, starting at rowIndex. Each cell is clipped to its column. HasMorePages
-        /// asks for another page while rows remain.
+        /// bottom margin, starting at rowIndex. Numbers and dates print in full, other texts are cut
+        /// to their columns. HasMorePages asks for another page while rows remain.
         /// </summary>
         private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
@@ -192,12 +201,16 @@ namespace DAFTAR_AI.Forms
                     g.PageUnit = GraphicsUnit.Point;
                     scale = 72f / 100f;
                 }
-                // The page's own size less the margins. On .NET this is exactly MarginBounds. Mono
-                // keeps a portrait page when landscape is asked but turns MarginBounds, which
-                // would then run off the page; built from PageBounds the table stays on it.
-                Margins margins = e.PageSettings.Margins;
-                RectangleF bounds = new RectangleF(margins.Left * scale, margins.Top * scale,
-                    (e.PageBounds.Width - margins.Left - margins.Right) * scale, (e.PageBounds.Height - margins.Top - margins.Bottom) * scale);
+                else if (e.MarginBounds.Right > e.PageBounds.Width)
+                {
+                    // Mono previews on a portrait image of the paper: the landscape page is shrunk
+                    // to the image's width, so the preview shows the printed page.
+                    float shrink = (float)e.PageBounds.Width / (e.MarginBounds.Right + e.PageSettings.Margins.Right);
+                    g.ScaleTransform(shrink, shrink);
+                }
+                // The landscape page less its margins (Mono's PageBounds stays portrait).
+                RectangleF bounds = new RectangleF(e.MarginBounds.Left * scale, e.MarginBounds.Top * scale,
+                    e.MarginBounds.Width * scale, e.MarginBounds.Height * scale);
                 using (Font titleFont = new Font("Segoe UI", 14F, FontStyle.Bold))
                 using (Font rangeFont = new Font("Segoe UI", 9F, FontStyle.Regular))
                 using (Font headerFont = new Font("Segoe UI", 8.5F, FontStyle.Bold))
@@ -212,8 +225,7 @@ namespace DAFTAR_AI.Forms
                     g.DrawString($"From {rangeFrom:yyyy-MM-dd} to {rangeTo:yyyy-MM-dd}", rangeFont, Brushes.Black, bounds.Left, y);
                     y += rangeFont.GetHeight(g) + 8;
 
-                    float totalWeight = columnWeights.Sum();
-                    float[] widths = columnWeights.Select(w => bounds.Width * w / totalWeight).ToArray();
+                    float[] widths = ColumnWidths(g, bounds.Width, headerFont, cellFont);
                     float rowHeight = cellFont.GetHeight(g) + 6;
 
                     DrawRow(g, columnHeaders, widths, bounds.Left, y, headerFont.GetHeight(g) + 8, headerFont, headerText, headerBack);
@@ -234,6 +246,27 @@ namespace DAFTAR_AI.Forms
                 MessageBox.Show($"Error drawing print page: {ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Logger.Log("Error in printDocument_PrintPage: " + ex.Message, Logger.LogLevel.Error);
             }
+        }
+
+        /// <summary>
+        /// Widths of the columns across the given width: the full columns fit their widest text of
+        /// all the rows, so they are alike on every page, and the others share the rest.
+        /// </summary>
+        private float[] ColumnWidths(Graphics g, float width, Font headerFont, Font cellFont)
+        {
+            float[] widths = new float[columnHeaders.Length];
+            foreach (int i in fullColumns)
+            {
+                widths[i] = rows.Select(r => g.MeasureString(r[i] ?? "", cellFont).Width)
+                    .Concat(new[] { g.MeasureString(columnHeaders[i], headerFont).Width }).Max() + 8;
+            }
+            float rest = width - widths.Sum();
+            float restWeight = columnWeights.Where((w, i) => !fullColumns.Contains(i)).Sum();
+            for (int i = 0; i < widths.Length; i++)
+            {
+                if (!fullColumns.Contains(i)) widths[i] = rest * columnWeights[i] / restWeight;
+            }
+            return widths;
         }
 
         /// <summary>
@@ -372,7 +405,6 @@ namespace DAFTAR_AI.Forms
             // printDocument
             // 
             this.printDocument.BeginPrint += new System.Drawing.Printing.PrintEventHandler(this.printDocument_BeginPrint);
-            this.printDocument.QueryPageSettings += new System.Drawing.Printing.QueryPageSettingsEventHandler(this.printDocument_QueryPageSettings);
             this.printDocument.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.printDocument_PrintPage);
             // 
             // PrintForm
