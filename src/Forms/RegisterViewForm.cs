@@ -14,6 +14,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DAFTAR_AI.Models;
 using DAFTAR_AI.Properties;
@@ -601,7 +602,8 @@ namespace DAFTAR_AI.Forms
                                 
                                 // Cursor.Position is in screen coordinates, which is what this
                                 // ContextMenuStrip.Show overload expects, so the menu opens at the
-                                // pointer.
+                                // pointer. Once closed, the menu is disposed after its click has run.
+                                contextMenu.Closed += (s, args) => BeginInvoke(new Action(contextMenu.Dispose));
                                 contextMenu.Show(Cursor.Position);
                             }
                         }
@@ -630,6 +632,7 @@ namespace DAFTAR_AI.Forms
                                 deleteItem.Click += (s, args) => Delete_Dispatch_Click(entry);
                                 contextMenu.Items.Add(deleteItem);
                                 
+                                contextMenu.Closed += (s, args) => BeginInvoke(new Action(contextMenu.Dispose));
                                 contextMenu.Show(Cursor.Position);
                             }
                         }
@@ -985,10 +988,12 @@ namespace DAFTAR_AI.Forms
                 string registerType = this.registerType == RegisterType.Dairy ? "Dairy" : "Dispatch";
                 
                 // Open the print form
-                PrintForm printForm = new PrintForm(dataManager, excelManager, registerType);
-                // Shown modally without an owner argument, so it is not parented to this form the
-                // way the other dialogs are.
-                printForm.ShowDialog();
+                using (PrintForm printForm = new PrintForm(dataManager, excelManager, registerType))
+                {
+                    // Shown modally without an owner argument, so it is not parented to this form
+                    // the way the other dialogs are.
+                    printForm.ShowDialog();
+                }
             }
             catch (Exception ex)
             {
@@ -1555,21 +1560,26 @@ namespace DAFTAR_AI.Forms
                 // If not exact match, try partial match
                 if (string.IsNullOrEmpty(foundFile))
                 {
-                    // The second pass is case-sensitive. For a missing "notice.pdf",
-                    // "A1_07_notice.pdf" matches, but so would "notice_old.docx" if it were listed
-                    // first, because the name without its extension is enough.
-                    foundFile = searchPaths.FirstOrDefault(f => 
-                        Path.GetFileName(f).Contains(fileNameWithoutExt) || 
-                        Path.GetFileName(f).Contains(fileName));
+                    // The second pass is case-sensitive and takes the name as SaveDairyFile and
+                    // SaveDispatchFile write it: for a missing "notice.pdf",
+                    // "20240105_101500_notice.pdf" or "20240105_101500_notice_1.pdf" matches, but
+                    // not "A17_notice.pdf" or "notice_old.docx".
+                    foundFile = searchPaths.FirstOrDefault(f => Regex.IsMatch(Path.GetFileName(f),
+                        @"^\d{8}_\d{6}_" + Regex.Escape(fileNameWithoutExt) + @"(_\d+)?" + Regex.Escape(extension) + "$"));
                 }
                 
                 // As a last resort, try matching by extension
                 if (string.IsNullOrEmpty(foundFile) && !string.IsNullOrEmpty(extension))
                 {
                     // Last pass: any file with the same extension, compared without regard to
-                    // case, so the opened file may have an unrelated name.
+                    // case. Its name may be unrelated, so it is used only if the user agrees.
                     foundFile = searchPaths.FirstOrDefault(f => 
                         Path.GetExtension(f).Equals(extension, StringComparison.OrdinalIgnoreCase));
+                    if (foundFile != null && MessageBox.Show($"{fileName} was not found. Open {foundFile} instead and keep it as this entry's file?",
+                        "File Not Found", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                    {
+                        foundFile = null;
+                    }
                 }
                 
                 if (!string.IsNullOrEmpty(foundFile) && File.Exists(foundFile))
@@ -1740,11 +1750,11 @@ namespace DAFTAR_AI.Forms
                 // Show the dairy number in the search box
                 if (txtSearch != null)
                 {
-                    // Setting Text raises TextChanged, so txtSearch_TextChanged then replaces this
-                    // view with its own substring search over five fields. For "12", the grid ends
-                    // up with "12", "112", "120" and any entry whose subject or summary contains
-                    // "12".
+                    // The search handler is detached meanwhile, so its substring search over five
+                    // fields does not replace the exact match above.
+                    txtSearch.TextChanged -= txtSearch_TextChanged;
                     txtSearch.Text = dairyNo;
+                    txtSearch.TextChanged += txtSearch_TextChanged;
                 }
                 
                 // Select the first row

@@ -31,14 +31,14 @@ namespace DAFTAR_AI.Models
         }
 
         /// <summary>
-        /// Builds yyyyMMdd-DR-XXX from the current local date and the first three characters of a
-        /// new GUID, uppercased. These are hexadecimal digits, so the suffix uses only 0-9 and A-F.
+        /// Builds yyyyMMdd-DR-XXXXXXXX from the current local date and the first eight characters of
+        /// a new GUID, uppercased. These are hexadecimal digits, so the suffix uses only 0-9 and A-F.
         /// </summary>
         public static string GenerateDairyNo()
         {
             // Generate a dairy number with date prefix and random suffix
             string datePrefix = DateTime.Now.ToString("yyyyMMdd");
-            string randomSuffix = Guid.NewGuid().ToString().Substring(0, 3).ToUpper();
+            string randomSuffix = Guid.NewGuid().ToString().Substring(0, 8).ToUpper();
             return $"{datePrefix}-DR-{randomSuffix}";
         }
     }

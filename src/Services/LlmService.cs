@@ -214,8 +214,8 @@ namespace DAFTAR_AI.Services
                         try
                         {
                             // The fallback tries the nested path, then a text member on the first
-                            // candidate, then a top-level text member; if none exists,
-                            // generatedText stays empty.
+                            // candidate, then a top-level text member; if none exists, the reply
+                            // is reported as an error below.
                             if (responseObj.candidates != null && responseObj.candidates.Count > 0)
                             {
                                 if (responseObj.candidates[0].content != null &&
@@ -236,9 +236,13 @@ namespace DAFTAR_AI.Services
                         }
                         catch
                         {
-                            // This message goes through the same processing as a normal reply and
-                            // has no "Error" prefix.
-                            generatedText = "Unable to parse the LLM response. Please enter a summary manually.";
+                            // Left to the check below, which reports the reply as an error.
+                        }
+                        
+                        // A reply without text, such as a blocked prompt, is an error for the caller.
+                        if (string.IsNullOrEmpty(generatedText))
+                        {
+                            return "Error: Unable to parse the LLM response. Please enter a summary manually.";
                         }
                     }
                     

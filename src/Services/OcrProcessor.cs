@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Tesseract;
 using DAFTAR_AI.Utilities;
@@ -345,15 +346,18 @@ namespace DAFTAR_AI.Services
                     // page-002.png and so on, so the names sort in page order up to 999 pages.
                     using (Process process = Process.Start(startInfo))
                     {
-                        // Blocks until Ghostscript has rendered the whole document; there is no
-                        // timeout.
+                        // Both redirected streams are drained while Ghostscript runs, so its page
+                        // progress cannot fill a pipe and stall it. Then this blocks until the whole
+                        // document is rendered; there is no timeout.
+                        Task<string> errorText = process.StandardError.ReadToEndAsync();
+                        process.StandardOutput.ReadToEnd();
                         process.WaitForExit();
                         
                         if (process.ExitCode != 0)
                         {
-                            // Standard error is read only after a non-zero exit, and it becomes
+                            // Standard error is used only after a non-zero exit, and it becomes
                             // part of the returned text.
-                            string error = process.StandardError.ReadToEnd();
+                            string error = errorText.Result;
                             Logger.Log("Ghostscript error: " + error, Logger.LogLevel.Error);
                             return $"Error converting PDF: {error}";
                         }

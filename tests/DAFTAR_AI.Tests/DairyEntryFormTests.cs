@@ -41,7 +41,9 @@ namespace DAFTAR_AI.Tests
 
             Assert.Equal(DialogResult.OK, form.DialogResult);
             DairyEntry row = Assert.Single(data.ExcelManager.GetAllDairyEntries(Register));
-            Assert.Matches(@"^\d{8}-DR-[0-9A-F]{3}$", row.DairyNo);
+            Assert.Matches(@"^\d{8}-DR-[0-9A-F]{8}$", row.DairyNo);
+            // A busy day's letters all get their own numbers: a repeated number overwrites a row.
+            Assert.Equal(300, Enumerable.Range(0, 300).Select(i => DairyEntry.GenerateDairyNo()).Distinct().Count());
             Assert.Equal("Collector Office|Road repair|Legal|Tender for the bridge|Yes|Pending|Pending",
                 $"{row.ReceivedFrom}|{row.Subject}|{row.Category}|{row.Summary}|{row.ActionRequired}|{row.ReplyStatus}|{row.FiledStatus}");
             Assert.Null(row.DueDate);

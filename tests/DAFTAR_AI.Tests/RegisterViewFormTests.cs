@@ -143,6 +143,27 @@ namespace DAFTAR_AI.Tests
         }
 
         [Fact]
+        public void AMissingFileIsNotSwappedForAnotherWithoutAsking()
+        {
+            string folder = data.DataManager.GetDairyFolderPath();
+            string missing = Path.Combine(data.Folder, "7.pdf"), unrelated = Path.Combine(folder, "20240105_101600_memo.pdf");
+            MakeLetterFile(Path.Combine(folder, "20240105_101500_A17_notice.docx"));
+            MakeLetterFile(unrelated);
+            AddLetter(First, missing);
+
+            using (var answers = new DialogAnswerer { Answer = text => DialogResult.No })
+            using (var form = Open(RegisterType.Dairy))
+            {
+                // Neither a name that merely contains "7" nor a file of the same type is taken as
+                // the letter; the same-type file is only offered, and No keeps the row as it was.
+                ClickCell(form, "LocalFilePath", 0);
+                Assert.Equal(missing, data.ExcelManager.GetAllDairyEntries(data.DataManager.GetDairyRegisterPath()).Single().LocalFilePath);
+                Assert.Contains(unrelated, answers.Messages[0]);
+                Assert.StartsWith("File not found: 7.pdf", answers.Messages.Last());
+            }
+        }
+
+        [Fact]
         public void DeleteRemovesTheLetterAfterYes()
         {
             AddLetter(First);
@@ -211,7 +232,7 @@ namespace DAFTAR_AI.Tests
         {
             string file = MakeLetterFile("related-letter.pdf");
             AddLetter(First, file);
-            AddLetter(Second);
+            AddLetter(Second, summary: $"Reminder on letter {First}");
             AddReply("1G", First);
             List<string> shown = null;
 
