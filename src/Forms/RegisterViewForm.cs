@@ -92,7 +92,7 @@ namespace DAFTAR_AI.Forms
             lblTitle.Text = $"{(registerType == RegisterType.Dairy ? "Dairy" : "Dispatch")} Register";
             
             // Set register file path
-            lblRegisterPath.Text = $"Register Path: ";
+            lblRegisterPath.Text = "Register Path: ";
             
             // Configure DataGridView
             ConfigureDataGridView();
@@ -596,9 +596,9 @@ namespace DAFTAR_AI.Forms
                                 
                                 // Runs the same method as the right-click "Mark Filed (No Reply)"
                                 // item, including its confirmation prompt.
-                                ToolStripMenuItem markFilledItem = new ToolStripMenuItem("Mark as Filed");
-                                markFilledItem.Click += (s, args) => MarkFiledNoReply_Click(entry);
-                                contextMenu.Items.Add(markFilledItem);
+                                ToolStripMenuItem markFiledItem = new ToolStripMenuItem("Mark as Filed");
+                                markFiledItem.Click += (s, args) => MarkFiledNoReply_Click(entry);
+                                contextMenu.Items.Add(markFiledItem);
                                 
                                 // Cursor.Position is in screen coordinates, which is what this
                                 // ContextMenuStrip.Show overload expects, so the menu opens at the
@@ -706,7 +706,7 @@ namespace DAFTAR_AI.Forms
                     
                     // Show confirmation
                     MessageBox.Show(
-                        $"Entry has been marked as 'Filed No Reply'.",
+                        "Entry has been marked as 'Filed No Reply'.",
                         "Success",
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Information);
@@ -1105,7 +1105,7 @@ namespace DAFTAR_AI.Forms
                 };
                 
                 // Copy event handlers
-                foreach (System.Delegate d in ControlExtensions.GetEventHandlers(oldButton, "Click"))
+                foreach (Delegate d in ControlExtensions.GetEventHandlers(oldButton, "Click"))
                 {
                     // Each handler is cast to EventHandler. A handler of another delegate type
                     // throws InvalidCastException here, before the old button is removed, so the
@@ -1167,7 +1167,7 @@ namespace DAFTAR_AI.Forms
             try
             {
                 // Get API key
-                string apiKey = DAFTAR_AI.Properties.Settings.Default.ApiKey;
+                string apiKey = Settings.Default.ApiKey;
                 if (string.IsNullOrEmpty(apiKey))
                 {
                     MessageBox.Show("Please set your API key in Settings first.", "API Key Required", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1175,7 +1175,7 @@ namespace DAFTAR_AI.Forms
                 }
                 
                 // Decrypt the API key
-                apiKey = DAFTAR_AI.Utilities.SecurityHelper.DecryptString(apiKey);
+                apiKey = SecurityHelper.DecryptString(apiKey);
                 
                 // Show letter generation form
                 using (LetterGenerationForm letterForm = new LetterGenerationForm(dataManager, excelManager, apiKey, entry, true))
@@ -1277,7 +1277,7 @@ namespace DAFTAR_AI.Forms
                     
                     // Show confirmation
                     MessageBox.Show(
-                        $"Entry has been deleted.",
+                        "Entry has been deleted.",
                         "Success",
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Information);
@@ -1345,7 +1345,7 @@ namespace DAFTAR_AI.Forms
                     
                     // Show confirmation
                     MessageBox.Show(
-                        $"Entry has been deleted.",
+                        "Entry has been deleted.",
                         "Success",
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Information);

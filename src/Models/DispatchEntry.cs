@@ -35,7 +35,7 @@ namespace DAFTAR_AI.Models
         {
             // Get next dispatch number from config. It is read from the configuration file itself:
             // Mono's RefreshSection does not reload AppSettings after the save below.
-            System.Configuration.Configuration config = ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             int nextNumber;
             // A missing setting counts as 1, and an unparseable one is also treated as 1.
             if (!int.TryParse(config.AppSettings.Settings["NextDispatchNumber"]?.Value ?? "1", out nextNumber))

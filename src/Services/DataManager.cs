@@ -57,7 +57,6 @@ namespace DAFTAR_AI.Services
         {
             try
             {
-                // Add more descriptive log message
                 Logger.Log("Initializing data structure...", Logger.LogLevel.Info);
                 Logger.Log($"Root folder path: {rootFolderPath}", Logger.LogLevel.Info);
                 
